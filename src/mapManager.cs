@@ -133,7 +133,7 @@ public class mapManager : MonoBehaviour
             p2.SetActive(false);
         }
         
-        character.GetComponentInParent<Transform>().position = spawnPoints[rand];
+        character.transform.parent.position = spawnPoints[rand];
         character.transform.localPosition = new Vector3(0, 1.73f, 0);
         character.GetComponent<PlayerMovement>().head.transform.localPosition = new Vector3(0, 2.75f, 0);
         character.GetComponent<PlayerMovement>().head.SetActive(true);
