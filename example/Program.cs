@@ -179,7 +179,7 @@ public static class Program {
             wall.objContainer = map.paintingContainer;
             wall.paintingsPrefabs = paintings;
         }
-        Box("stairs", new Vector3(5, 0.75f, -7), new Vector3(2, 0.5f, 2), "stairs");
+        Box("stairs", new Vector3(6, 1.25f, -7), new Vector3(3, 1.5f, 3), "stairs");
 
         Transform bullet = Prefab("bullet", "Bullet");
         bullet.localScale = new Vector3(0.2f, 0.2f, 0.2f);
