@@ -28,6 +28,13 @@ public class JobTests {
         Play(lines);
     }
 
+    // The oldest are pruned first: after a new one comes in, "old 0" has gone.
+    static void Fill(string container, int count) {
+        for (int i = 0; i < count; i++) new GameObject("old " + i).transform.parent = Find(container).transform;
+    }
+
+    static Transform Last(string container) => Find(container).transform.GetChild(Inside(container) - 1);
+
     static void Shoot(int times) {
         for (int i = 0; i < times; i++) Play("1, 1 shoot", "1");
     }
@@ -153,8 +160,11 @@ public class JobTests {
     [Fact]
     public void ShootingFiresABulletNamedAfterTheGun() {
         Load("SceneGamma", "1");
+        Fill("bullets", 21);
         Shoot(1);
-        Assert.Equal("gun0", Find("bullets").transform.GetChild(0).gameObject.name);
+        Assert.Equal(21, Inside("bullets"));
+        Assert.Equal("old 1", Find("bullets").transform.GetChild(0).gameObject.name);
+        Assert.Equal("gun0", Last("bullets").gameObject.name);
         Assert.Equal("charge 2", Get<RawImage>("hud/charge of character0").texture.name);
         Shoot(2);
         Assert.Equal("charge 1", Get<RawImage>("hud/charge of character0").texture.name);
@@ -175,9 +185,11 @@ public class JobTests {
     [Fact]
     public void ABulletOnAWallBecomesAPaintingFacingOut() {
         Load("SceneGamma", "1", "30, 1 rotate horizontal=1", "10, 1 rotate vertical=1");
+        Fill("paintings", 51);
         Shoot(1);
         Play("30");
-        Transform painting = Find("paintings").transform.GetChild(0);
+        Assert.Equal("old 1", Find("paintings").transform.GetChild(0).gameObject.name);
+        Transform painting = Last("paintings");
         Assert.Equal(9.5f, painting.position.x, 3);
         Near(new Vector3(-1, 0, 0), painting.forward);
     }
@@ -185,9 +197,11 @@ public class JobTests {
     [Fact]
     public void ABulletOnTheGroundBecomesASculptureAboveIt() {
         Load("SceneGamma", "1");
+        Fill("sculptures", 6);
         Shoot(1);
         Play("40");
-        Transform sculpture = Find("sculptures").transform.GetChild(0);
+        Assert.Equal("old 1", Find("sculptures").transform.GetChild(0).gameObject.name);
+        Transform sculpture = Last("sculptures");
         Assert.InRange(sculpture.position.y, 1.4f, 1.6f);
         Assert.Equal(0, Inside("bullets"));
     }
@@ -198,20 +212,6 @@ public class JobTests {
         Shoot(1);
         Play("10");
         Assert.Equal(0, Inside("bullets") + Inside("paintings") + Inside("sculptures"));
-    }
-
-    [Fact]
-    public void PruningKeepsTheContainersAtTheirLimits() {
-        Load("SceneGamma", "1");
-        mapManager map = Get<mapManager>("mapManager");
-        foreach ((GameObject container, int limit, System.Action check) in new (GameObject, int, System.Action)[] {
-                (map.sculptureContainer, 5, map.checkSculpture), (map.paintingContainer, 50, map.checkPaintings), (map.bulletContainer, 20, map.checkBullets) }) {
-            for (int i = 0; i <= limit; i++) new GameObject("old " + i).transform.parent = container.transform;
-            check();
-            Play("1");
-            Assert.Equal(limit, container.transform.childCount);
-            Assert.Equal("old 1", container.transform.GetChild(0).gameObject.name);
-        }
     }
 
     [Fact]
@@ -248,9 +248,9 @@ public class JobTests {
     public void TheMatchCountsDownThenShowsTheTieAndReturnsToTheMenu() {
         Load("SceneGamma", "1");
         Assert.Equal("01:30", Get<Text>("hud/chronometer").text);
-        Play("50");
-        Assert.Equal("01:29", Get<Text>("hud/chronometer").text);
-        Play("4460");
+        Play("1250");
+        Assert.Equal("01:05", Get<Text>("hud/chronometer").text);
+        Play("3260");
         Assert.True(Find("hud/tie").activeSelf);
         Play("500");
         Assert.Equal("SceneAlpha", SceneManager.current);
