@@ -160,6 +160,7 @@ public static class Program {
     /// The arena with both characters: the tutorial (SceneBeta) or the match (SceneGamma).
     /// </summary>
     private static void BuildArena(bool tutorial) {
+        containers.Clear();
         Obj("InputManager").AddComponent<InputManager>();
         mapManager map = Obj("mapManager").AddComponent<mapManager>();
         map.tutorial = tutorial;
