@@ -56,9 +56,9 @@ public class mapManager : MonoBehaviour
         if (runChronometer) {
             timeElapsed = Time.time - beginTime;
             timeMissing = gameTime - timeElapsed;
-            // Example: 125.4 seconds left gives minutes 2 and seconds 5.4, shown as "02:05".
-            int minutes = (int)timeMissing / 60;
-            double seconds = timeMissing % 60f;
+            // Example: 125.4 seconds left rounds to 125, minutes 2 and seconds 5, shown as "02:05".
+            int minutes = (int)(timeMissing + 0.5f) / 60;
+            double seconds = (int)(timeMissing + 0.5f) % 60;
             if (minutes < 9.5) {
                     chronometer.text = "0" + minutes + ":";
             } else {
