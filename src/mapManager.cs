@@ -57,8 +57,9 @@ public class mapManager : MonoBehaviour
             timeElapsed = Time.time - beginTime;
             timeMissing = gameTime - timeElapsed;
             // Example: 125.4 seconds left rounds to 125, minutes 2 and seconds 5, shown as "02:05".
-            int minutes = (int)(timeMissing + 0.5f) / 60;
-            double seconds = (int)(timeMissing + 0.5f) % 60;
+            int secondsLeft = (int)(timeMissing + 0.5f);
+            int minutes = secondsLeft / 60;
+            double seconds = secondsLeft % 60;
             if (minutes < 9.5) {
                     chronometer.text = "0" + minutes + ":";
             } else {
