@@ -135,7 +135,7 @@ public static class Program {
 
     // Prefabs are assets: not in the scene.
     private static Transform Prefab(string name, string tag = "Untagged") {
-        GameObject o = new GameObject(name) { tag = tag };
+        GameObject o = Obj(name, tag: tag);
         SceneManager.objects.Remove(o);
         return o.transform;
     }
