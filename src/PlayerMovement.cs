@@ -16,7 +16,7 @@ public class PlayerMovement : MonoBehaviour
     public float moveVelocity;
     private float moveVector;
     private Player player;
-    private float temp;
+    private float strafeVector;
     private float axisY;
     public bool grounded;
     public GameObject legs;
@@ -113,9 +113,9 @@ public class PlayerMovement : MonoBehaviour
             moveVelocity = walkVelocity;
         }
         moveVector = player.GetAxis("move vertical");
-        temp = player.GetAxis("move horizontal");
+        strafeVector = player.GetAxis("move horizontal");
 
-        axisY += temp;
+        axisY += strafeVector;
     }
 
 
@@ -126,8 +126,8 @@ public class PlayerMovement : MonoBehaviour
         if (Mathf.Abs(moveVector) >= 0.02f) {
             if(grounded) {
                 anima.SetBool("walking", true);
-                Debug.Log(moveVelocity * ((moveVector * head.transform.forward) + (temp * head.transform.right)));
-                Vector3 dir = (moveVector * head.transform.forward) + (temp * head.transform.right);
+                Debug.Log(moveVelocity * ((moveVector * head.transform.forward) + (strafeVector * head.transform.right)));
+                Vector3 dir = (moveVector * head.transform.forward) + (strafeVector * head.transform.right);
                 GetComponent<Rigidbody>().velocity = moveVelocity * dir;
                 dir.y = 0;
                 // y is zeroed after the velocity is set so the legs turn only around the vertical
