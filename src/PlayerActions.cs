@@ -26,7 +26,7 @@ public class PlayerActions : MonoBehaviour {
     private Player player;
     public float rotationVelocity;
     private float axisY;
-    private float dot;
+    private float pitchInput;
     public GameObject looked; 
     public GameObject gunObject;
     public int bulletsCount;
@@ -98,7 +98,7 @@ public class PlayerActions : MonoBehaviour {
         }
         rotateVector.y = player.GetAxis("rotate horizontal");
         rotateVector.x = player.GetAxis("rotate vertical");
-        dot = rotateVector.x;
+        pitchInput = rotateVector.x;
 
         axisY += rotateVector.y;
         // Texture index is bulletsCount divided by 5, rounded down; with 12 bullets that is
@@ -114,11 +114,11 @@ public class PlayerActions : MonoBehaviour {
     public void ProcessInput() {
         // Gun pitch is only allowed to move within a band near 360 degrees; Euler x wraps, so
         // upward tilt reads just below 360.
-        if ((gunObject.transform.rotation.eulerAngles.x > 347f) && Mathf.Sign(dot) == 1 ) {
-            gunObject.transform.Rotate(-dot*2, 0, 0);
+        if ((gunObject.transform.rotation.eulerAngles.x > 347f) && Mathf.Sign(pitchInput) == 1 ) {
+            gunObject.transform.Rotate(-pitchInput*2, 0, 0);
         }
-        if ((gunObject.transform.rotation.eulerAngles.x < 359f) && Mathf.Sign(dot) == -1 ) {
-            gunObject.transform.Rotate(-dot*2, 0, 0);
+        if ((gunObject.transform.rotation.eulerAngles.x < 359f) && Mathf.Sign(pitchInput) == -1 ) {
+            gunObject.transform.Rotate(-pitchInput*2, 0, 0);
         }
 
         // Any pitch that wraps below 300 degrees is snapped back to 359 to stop the gun flipping.
