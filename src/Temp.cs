@@ -25,6 +25,6 @@ public class Temp : MonoBehaviour
         Transform aux = Instantiate(bullet, gameObject.transform.position, bullet.rotation, objContainer.transform);
 
         aux.gameObject.name = name;
-        aux.GetComponent<Rigidbody>().AddForce(transform.GetComponentInParent<Transform>().forward * force);
+        aux.GetComponent<Rigidbody>().AddForce(transform.forward * force);
     }
 }
