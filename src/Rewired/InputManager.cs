@@ -27,11 +27,6 @@ namespace Rewired {
             webplayerPlatform = WebplayerPlatform.None;
             isEditor = false;
 
-            // Device name and model are read with empty-string fallbacks, but nothing below uses
-            // them.
-            string deviceName = SystemInfo.deviceName ?? string.Empty;
-            string deviceModel = SystemInfo.deviceModel ?? string.Empty;
-
             platform = Platform.Windows;
         }
 
