@@ -59,16 +59,16 @@ public class mapManager : MonoBehaviour
             // Example: 125.4 seconds left rounds to 125, minutes 2 and seconds 5, shown as "02:05".
             int secondsLeft = (int)(timeMissing + 0.5f);
             int minutes = secondsLeft / 60;
-            double seconds = secondsLeft % 60;
+            int seconds = secondsLeft % 60;
             if (minutes < 9.5) {
                     chronometer.text = "0" + minutes + ":";
             } else {
                     chronometer.text = minutes + ":";
             }
             if(seconds < 9.5) {
-                    chronometer.text += "0" + seconds.ToString("f0");
+                    chronometer.text += "0" + seconds;
             } else {
-                    chronometer.text += seconds.ToString("f0");
+                    chronometer.text += seconds;
             }
         }
         
