@@ -8,8 +8,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job through the example's scenes: pad input lines, frames, then what the scripts computed.
-public class JobTests {
+// Each feature through the example's scenes: pad input lines, frames, then what the scripts did.
+public class GameTests {
     static GameObject Find(string path) => SceneManager.objects.First(o => Program.Path(o) == path);
     static T Get<T>(string path) => Find(path).GetComponent<T>();
     static int Inside(string container) => Find(container).transform.childCount;
